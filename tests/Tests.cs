@@ -68,6 +68,16 @@ public class StoreTests
     }
 
     [Fact]
+    public void SignsWithTheChosenCertificate()
+    {
+        Add("a");
+        Add("b");
+        Console.SetIn(new StringReader("1\n2\n\n"));
+        Assert.NotEqual(Signer("text"), Signer("text"));
+        Assert.ThrowsAny<Exception>(() => Pkcs7.signWithPkcs7("text"));
+    }
+
+    [Fact]
     public void ThrowsWithoutCertificateOrText()
     {
         Assert.ThrowsAny<Exception>(() => Pkcs7.signWithPkcs7("text"));
