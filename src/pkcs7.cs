@@ -15,8 +15,7 @@ namespace pkcs7{
             byte[] dataToSign = Encoding.UTF8.GetBytes(data);
             SignedCms signedCms = new SignedCms(new ContentInfo(dataToSign));
             CmsSigner cmsSigner = new CmsSigner(certificate);
-            // Passing false embeds the signed bytes in the output, so the returned signature
-            // carries its own content.
+            // SignedCms is not detached, so the returned signature carries its own content.
             signedCms.ComputeSignature(cmsSigner, false);
             string p7 = Convert.ToBase64String(signedCms.Encode());
             return p7;
