@@ -17,8 +17,7 @@ namespace pkcs7{
             CmsSigner cmsSigner = new CmsSigner(certificate);
             // SignedCms is not detached, so the returned signature carries its own content.
             signedCms.ComputeSignature(cmsSigner, false);
-            string p7 = Convert.ToBase64String(signedCms.Encode());
-            return p7;
+            return Convert.ToBase64String(signedCms.Encode());
         }
         
         public static string digestWithSha1(string data)
@@ -28,8 +27,7 @@ namespace pkcs7{
             dataToDigest = sha1.ComputeHash(dataToDigest);
             // BitConverter gives "0A-1F-…", which becomes "0a1f…": always 40 hex characters for a
             // 20-byte SHA-1 hash.
-            string digrstValue = BitConverter.ToString(dataToDigest).Replace("-", "").ToLower();
-            return digrstValue;
+            return BitConverter.ToString(dataToDigest).Replace("-", "").ToLower();
         }
         
         public static long test()
